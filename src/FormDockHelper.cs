@@ -152,12 +152,12 @@ namespace DockHelper
                             sz.Width = maxW;
                             sz.Height = (int)( maxW / aspectRatio );
                         }
-                        else
+                        else if ( sz.Height > maxH )
                         {
                             // Size is limited by height
                             sz.Width = (int)( maxH * aspectRatio );
-                            // Otherwise height decides, e.g. maxH 150 at ratio 2.0 gives 300x150,
-                            // even when the form was already smaller.
+                            // Height over the limit: clamp height and derive width, e.g. maxH 150
+                            // at ratio 2.0 gives 300x150.
                             sz.Height = maxH;
                         }
                     }

@@ -145,5 +145,40 @@ namespace DockHelper.Tests
             helper.UpdateLocation();
             Assert.Equal( new Size( area.Right - 50, area.Bottom - 60 ), child.Size );
         }
+
+        [Fact]
+        public void MaxSizeClampsOnlyWhatIsOverIt()
+        {
+            ResizableForm child = MakeChild();
+            FormDockHelper helper = new FormDockHelper( child, MakeParent(), FormDockHelper.DockLocation.BottomLeft );
+
+            helper.UpdateMaxSize( new Size( 400, 150 ) );
+            child.EndResize( new Size( 220, 100 ) );
+            Assert.Equal( new Size( 220, 110 ), child.ClientSize );
+            child.EndResize( new Size( 360, 100 ) );
+            Assert.Equal( new Size( 300, 150 ), child.ClientSize );
+
+            helper.UpdateMaxSize( new Size( 400, 250 ) );
+            child.EndResize( new Size( 500, 100 ) );
+            Assert.Equal( new Size( 400, 200 ), child.ClientSize );
+        }
+
+        [Fact]
+        public void ResizeToFitScreenKeepsTheFormOnTheWorkingArea()
+        {
+            Rectangle area = Screen.PrimaryScreen.WorkingArea;
+            Form parent = MakeForm<Form>( area.Right - 600, 100, 400, 300 );
+            ResizableForm child = MakeChild();
+            FormDockHelper helper = new FormDockHelper( child, parent, FormDockHelper.DockLocation.TopRight );
+
+            helper.ResizeToFitScreen();
+            Assert.True( area.Contains( child.Bounds ), child.Bounds.ToString() );
+            Assert.Equal( 2.0, (double)child.ClientSize.Width / child.ClientSize.Height, 1 );
+
+            helper.SwitchParentForm( null );
+            child.Size = new Size( 500, 300 );
+            helper.ResizeToFitScreen();
+            Assert.Equal( new Size( 500, 300 ), child.Size );
+        }
     }
 }
