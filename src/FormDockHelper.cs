@@ -152,7 +152,7 @@ namespace DockHelper
                             sz.Width = maxW;
                             sz.Height = (int)( maxW / aspectRatio );
                         }
-                        else if ( sz.Height > maxH )
+                        if ( sz.Height > maxH )
                         {
                             // Size is limited by height
                             sz.Width = (int)( maxH * aspectRatio );

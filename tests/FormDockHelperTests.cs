@@ -157,6 +157,8 @@ namespace DockHelper.Tests
             Assert.Equal( new Size( 220, 110 ), child.ClientSize );
             child.EndResize( new Size( 360, 100 ) );
             Assert.Equal( new Size( 300, 150 ), child.ClientSize );
+            child.EndResize( new Size( 500, 100 ) );
+            Assert.Equal( new Size( 300, 150 ), child.ClientSize );
 
             helper.UpdateMaxSize( new Size( 400, 250 ) );
             child.EndResize( new Size( 500, 100 ) );
