@@ -69,6 +69,7 @@ namespace DockHelper
             mainForm.SizeChanged += MainForm_SizeChanged;
             mainForm.ResizeEnd += MainForm_ResizeEnd;
             mainForm.Shown += MainForm_Shown;
+            mainForm.Disposed += MainForm_Disposed;
         }
 
         public void FillToRight( bool val )
@@ -123,6 +124,12 @@ namespace DockHelper
             // Runs the snap check once on show so a form that opens at the dock point is placed
             // exactly.
             MainForm_LocationChanged( sender, e );
+        }
+
+        /// <summary> Form is disposed :: Stop following the parent </summary>
+        private void MainForm_Disposed( object sender, System.EventArgs e )
+        {
+            SwitchParentForm( null );
         }
 
         /// <summary> Update the size and apsect ratio </summary>
