@@ -352,15 +352,15 @@ namespace DockHelper
             Point loc = GetDockLocation();
 
             // Get the lowest amount of space
-            int width = Math.Min( screen.WorkingArea.Right - loc.X - (mainForm.Width - mainForm.ClientSize.Width), mainForm.Width ); 
-            int height = Math.Min( screen.WorkingArea.Bottom - loc.Y - (mainForm.Height - mainForm.ClientSize.Height), mainForm.Height ); 
+            int width = Math.Min( screen.WorkingArea.Right - loc.X - (mainForm.Width - mainForm.ClientSize.Width), mainForm.ClientSize.Width ); 
+            int height = Math.Min( screen.WorkingArea.Bottom - loc.Y - (mainForm.Height - mainForm.ClientSize.Height), mainForm.ClientSize.Height ); 
             Size newSize = new Size( width, height );
 
             // Only resize window when we need to
-            if ( mainForm.Size != newSize )
+            if ( mainForm.ClientSize != newSize )
             {
-                mainForm.Size = new Size( width, height );
-                // The width and height of the outer size are passed as client maximums, so the
+                mainForm.ClientSize = new Size( width, height );
+                // The client width and height that fit are passed as client maximums, so the
                 // aspect pass can shrink the form further.
                 UpdateSizeAndAspectRatio( width, height );
             }
