@@ -189,11 +189,11 @@ namespace DockHelper
             if ( !IsDockPossible() )
                 return;
 
-            // Get current dockLocation
-            Point DockLocation = GetDockLocation();
+            // Get current dock point
+            Point dockPoint = GetDockLocation();
 
             // Add sticky location around the dock location
-            Rectangle align = new Rectangle( DockLocation.X - dockAlign, DockLocation.Y - dockAlign, dockAlign * 2, dockAlign * 2 );
+            Rectangle align = new Rectangle( dockPoint.X - dockAlign, dockPoint.Y - dockAlign, dockAlign * 2, dockAlign * 2 );
 
             // Activate dock
             if ( align.Contains( mainForm.Location ) )
@@ -226,11 +226,11 @@ namespace DockHelper
         private Point GetDockLocation( Form frm, Point offset )
         {
             // Dock to some point
-            Point dockLocation = new Point( 0, 0 );
+            Point dockPoint = new Point( 0, 0 );
 
             // Without a parent the point is 0,0; callers check IsDockPossible or dockActive first.
             if ( frm == null )
-                return dockLocation;
+                return dockPoint;
 
 
             // Corners use the outer Size of the parent, so borders are included; None leaves the
@@ -239,28 +239,28 @@ namespace DockHelper
             {
                 // To the top left of the window
                 case DockLocation.TopLeft:
-                    dockLocation = new Point( 
+                    dockPoint = new Point( 
                         frm.Location.X + offset.X,
                         frm.Location.Y + offset.Y );
                 break;
 
                 // To the top right of the window
                 case DockLocation.TopRight:
-                    dockLocation = new Point( 
+                    dockPoint = new Point( 
                         frm.Location.X + frm.Size.Width + offset.X,
                         frm.Location.Y + offset.Y );
                 break;
                 
                 // Bottom left of the window
                 case DockLocation.BottomLeft:
-                    dockLocation = new Point( 
+                    dockPoint = new Point( 
                         frm.Location.X + offset.X,
                         frm.Location.Y + frm.Size.Height + offset.Y );
                 break;
                 
                 // Bottom right of the window
                 case DockLocation.BottomRight:
-                    dockLocation = new Point( 
+                    dockPoint = new Point( 
                         frm.Location.X + frm.Size.Width + offset.X,
                         frm.Location.Y + frm.Size.Height + offset.Y );
                 break;
@@ -269,7 +269,7 @@ namespace DockHelper
                 break;
             }
 
-            return dockLocation;
+            return dockPoint;
         }
 
         /// <summary> Get the required dock location </summary>
